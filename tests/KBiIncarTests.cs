@@ -63,11 +63,16 @@ public class KBiIncarTests : IDisposable
     }
 
     [Fact]
-    public void ActualizarSalidas_and_AsignaEmpresa_reach_the_server()
+    public void ActualizarSalidas_reaches_the_server()
     {
         Login().ActualizarSalidas("PRG01");
-        server.AsignaEmpresa(new object[] { "EMP02", 7 });
         Assert.Contains("ActualizarSalidas PRG01", AppServer.Recibido);
+    }
+
+    [Fact]
+    public void AsignaEmpresa_reaches_the_server()
+    {
+        Login().AsignaEmpresa(new object[] { "EMP02", 7 });
         Assert.Contains("AsignaEmpresa EMP02,7", AppServer.Recibido);
     }
 
