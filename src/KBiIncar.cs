@@ -46,9 +46,8 @@ namespace KBiIncarBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA,g_valueB);
-            // A login result of 1 is treated as failure and its error text is thrown. A
-            // communication failure or timeout inside ProgramLogin returns 0, so it does not throw
-            // here.
+            // A login result of 1, also returned for a communication failure or timeout inside
+            // ProgramLogin, is treated as failure and its error text is thrown.
             if (ProgramLogin(g_data_in, out g_data_out,out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -56,13 +55,14 @@ namespace KBiIncarBD
         }
 
         /// <summary>
-        /// Stores both aliases for later reconnects and replaces the channel. The earlier channel
-        /// is not closed here.
+        /// Stores both aliases for later reconnects and replaces the channel, aborting the earlier
+        /// one, which may be faulted.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<IKBiIncarWCF>(
             valueA, //Application Alias 
             valueB)     // DataBaseID Alias
@@ -334,13 +334,13 @@ namespace KBiIncarBD
             {
                 p_data_out = (object)0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = (object)0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
