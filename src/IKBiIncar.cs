@@ -11,7 +11,7 @@ namespace KBiIncarBD
         /// <summary>
         /// Must be called before any other member; it creates the channel that every call uses.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string applicationAlias, string dataBaseAlias);
 
         /*Metodos Personalizados*/
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);

@@ -32,8 +32,8 @@ namespace KBiIncarBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_applicationAlias;
+        string g_dataBaseAlias;
         public KBiIncar()
         {
         }
@@ -45,7 +45,7 @@ namespace KBiIncarBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA,g_valueB);
+            Set_Appserver(g_applicationAlias,g_dataBaseAlias);
             // A login result of 1, also returned for a communication failure or timeout inside
             // ProgramLogin, is treated as failure and its error text is thrown.
             if (ProgramLogin(g_data_in, out g_data_out,out g_Txterror) == 1)
@@ -58,14 +58,14 @@ namespace KBiIncarBD
         /// Stores both aliases for later reconnects and replaces the channel, aborting the earlier
         /// one, which may be faulted.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string applicationAlias, string dataBaseAlias)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_applicationAlias = applicationAlias;
+            g_dataBaseAlias = dataBaseAlias;
             if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<IKBiIncarWCF>(
-            valueA, //Application Alias 
-            valueB)     // DataBaseID Alias
+            applicationAlias, //Application Alias 
+            dataBaseAlias)     // DataBaseID Alias
             .Channel; 
         }
         #region "Interface IAppServer"
