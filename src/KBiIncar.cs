@@ -332,13 +332,13 @@ namespace KBiIncarBD
             }
             catch (CommunicationException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 1;
             }
             catch (TimeoutException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 1;
             }
@@ -472,8 +472,7 @@ namespace KBiIncarBD
             try
             {
                 object[] ListaParam = (object[])pDataIN;
-                int valor = com.GenerarRMT(ListaParam);
-                return valor;
+                return com.GenerarRMT(ListaParam);
             }
             catch (FaultException ex)
             {
